@@ -1,0 +1,192 @@
+using System;
+using System.Linq;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows;
+using System.Windows.Media.Effects;
+using System.Collections.ObjectModel;
+
+namespace Zenvitor.ZenneVex.Controls
+{
+    [TemplatePart(Name = "PART_ItemsControl", Type = typeof(ItemsControl))]
+    [TemplatePart(Name = "PART_ScrollViewer", Type = typeof(AnimatedItemsScrollViewer))]
+    [TemplatePart(Name = "PART_RightBtn", Type = typeof(ImageButton))]
+    [TemplatePart(Name = "PART_LeftBtn", Type = typeof(ImageButton))]
+    public class FlipView : UserControl
+    {
+        /// <summary>
+        /// Assigning a new collection resets CurrentItemIndex to 0.
+        /// </summary>
+        public static readonly DependencyProperty ItemsSourceProperty = DependencyProperty.Register(
+            "ItemsSource", typeof(ObservableCollection<ImageListboxModel>), typeof(FlipView), new PropertyMetadata(OnItemsSourcePropertyChanged));
+
+        public static readonly DependencyProperty ItemTemplateProperty = DependencyProperty.Register(
+           "ItemTemplate", typeof(DataTemplate), typeof(FlipView));
+
+        public static readonly DependencyProperty CurrentItemIndexProperty = DependencyProperty.Register(
+           "CurrentItemIndex", typeof(int), typeof(FlipView), new PropertyMetadata(0, OnCurrentItemIndexPropertyChanged));
+
+        public static readonly DependencyProperty ItemTemplateSelectorProperty = DependencyProperty.Register(
+           "ItemTemplateSelector", typeof(DataTemplateSelector), typeof(FlipView));
+
+        public ObservableCollection<ImageListboxModel> ItemsSource
+        {
+            get { return (ObservableCollection<ImageListboxModel>)GetValue(ItemsSourceProperty); }
+            set { SetValue(ItemsSourceProperty, value); }
+        }
+
+        public DataTemplate ItemTemplate
+        {
+            get { return (DataTemplate)GetValue(ItemTemplateProperty); }
+            set { SetValue(ItemTemplateProperty, value); }
+        }
+
+        public int CurrentItemIndex
+        {
+            get { return (int)GetValue(CurrentItemIndexProperty); }
+            set { SetValue(CurrentItemIndexProperty, value); }
+        }
+
+        public DataTemplateSelector ItemTemplateSelector
+        {
+            get { return (DataTemplateSelector)GetValue(ItemTemplateSelectorProperty); }
+            set { SetValue(ItemTemplateSelectorProperty, value); }
+        }
+
+        private ItemsControl itemsControl;
+        private AnimatedItemsScrollViewer scrollViewer;
+        private ImageButton rightBtn;
+        private ImageButton leftBtn;
+
+        /// <summary>
+        /// Makes WPF look up the default style keyed on FlipView instead of UserControl, which is
+        /// where the named template parts come from.
+        /// </summary>
+        static FlipView()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(FlipView),
+                    new FrameworkPropertyMetadata(typeof(FlipView)));
+        }
+
+        protected override void OnKeyDown(KeyEventArgs e)
+        {
+            if (e.Key == Key.Left)
+            {
+                int preIndex = CurrentItemIndex - 1;
+                if (preIndex >= 0)
+                {
+                    CurrentItemIndex = preIndex;
+
+                    InitLocalSource();
+                }
+            }
+
+            if (e.Key == Key.Right)
+            {
+                int nextIndex = CurrentItemIndex + 1;
+                if (nextIndex < ItemsSource.Count())
+                {
+                    CurrentItemIndex = nextIndex;
+
+                    InitLocalSource();
+                }
+            }
+
+            // Every key is marked handled here, not only Left and Right.
+            e.Handled = true;
+            base.OnKeyDown(e);
+        }
+
+        public override void OnApplyTemplate()
+        {
+            itemsControl = GetTemplateChild("PART_ItemsControl") as ItemsControl;
+            // Template bindings then resolve against this control's own properties, such as
+            // ItemsSource and ItemTemplate.
+            itemsControl.DataContext = this;
+
+            scrollViewer = GetTemplateChild("PART_ScrollViewer") as AnimatedItemsScrollViewer;            
+            // False makes the ScrollViewer scroll by physical offset instead of one item at a
+            // time.
+            scrollViewer.CanContentScroll = false;
+
+            rightBtn = GetTemplateChild("PART_RightBtn") as ImageButton;
+            rightBtn.Click += RightBtn_Click;
+
+            leftBtn = GetTemplateChild("PART_LeftBtn") as ImageButton;
+            leftBtn.Click += LeftBtn_Click;
+
+            base.OnApplyTemplate();
+
+            // The index may be set before the template exists, and the change callback skips the
+            // scroll viewer while it is null. This line brings the scroll viewer in line with that
+            // index.
+            scrollViewer.CurrentItemIndex = CurrentItemIndex;
+        }
+
+        private void InitLocalSource()
+        {
+            // Each image is read only on the first visit. Later visits reuse
+            // BackGroundLocalSource.
+            if (ItemsSource.Count() > CurrentItemIndex)
+            {
+                var item = ItemsSource[CurrentItemIndex];
+                if (item.BackGroundLocalSource == null)
+                {
+                    item.BackGroundLocalSource = ImageListboxModel.GetImage(item.ImagePath, 0, 0);
+                }
+            }
+        }
+
+        private void LeftBtn_Click(object sender, RoutedEventArgs e)
+        {
+            int preIndex = CurrentItemIndex - 1;
+            if (preIndex >= 0)
+            {
+                CurrentItemIndex = preIndex;
+
+                InitLocalSource();
+            }
+        }
+
+        private void RightBtn_Click(object sender, RoutedEventArgs e)
+        {
+            int nextIndex = CurrentItemIndex + 1;
+            if (nextIndex < ItemsSource.Count())
+            {
+                CurrentItemIndex = nextIndex;
+
+                InitLocalSource();
+            }
+        }
+
+        private static void OnCurrentItemIndexPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var view = (FlipView)d;
+
+            // Both arrows are shown first, then the one at an end is hidden. With 5 items, index 0
+            // hides left and index 4 hides right.
+            view.leftBtn.Visibility = Visibility.Visible;
+            view.rightBtn.Visibility = Visibility.Visible;
+            if (view.CurrentItemIndex == 0)
+            {
+                view.leftBtn.Visibility = Visibility.Collapsed;
+            }
+            else if (view.CurrentItemIndex == view.ItemsSource.Count() - 1)
+            {
+                view.rightBtn.Visibility = Visibility.Collapsed;
+            }
+
+            if (view.scrollViewer != null)
+            {
+                view.scrollViewer.CurrentItemIndex = view.CurrentItemIndex;
+            }
+        }
+
+        private static void OnItemsSourcePropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var view = (FlipView)d;
+            // The callback only runs if the index was not already 0.
+            view.CurrentItemIndex = 0;
+        }
+    }
+}

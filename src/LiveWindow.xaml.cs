@@ -1,0 +1,126 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using Zenvitor.ZenneVex.GlobalVars;
+
+namespace Zenvitor.ZenneVex
+{
+    /// <summary>
+    /// LiveWindow.xaml 的交互逻辑
+    /// </summary>
+    public partial class LiveWindow : BaseWindow
+    {
+        private static LiveWindow _WinInstance;
+        /// <summary>
+        /// Created on first read and never returned as null; nothing here clears it, so one window
+        /// is reused across shows.
+        /// </summary>
+        public static LiveWindow WinInstance
+        {
+            get
+            {
+                if (_WinInstance == null)
+                {
+                    _WinInstance = new LiveWindow();
+                }
+                return _WinInstance;
+            }
+            private set
+            {
+                _WinInstance = value;
+            }
+        }
+        /// <summary>
+        /// 关闭窗口事件
+        /// </summary>
+        public Action CloseWindowHandle;
+        public LiveWindow()
+        {
+            this.InitializeComponent();
+        }
+        /// <summary>
+        /// Runs the same steps as the close button and the close image: empty the frame, notify,
+        /// then hide the shared instance.
+        /// </summary>
+        protected override void OnClosed(EventArgs e)
+        {
+            // Cleared before the callback runs, so the handler already sees an empty frame.
+            gridFrame.Children.Clear();
+            if (CloseWindowHandle != null)
+            {
+                CloseWindowHandle();
+            }
+            //anoy close windos 
+            LiveWindow.WinInstance.Hide();
+        }
+        /// <summary>
+        /// Hides rather than closes, so WinInstance can show the same window again with an empty
+        /// frame.
+        /// </summary>
+        private void resizeCtrl_CloseEventHandle(object sender, RoutedEventArgs e)
+        {
+            gridFrame.Children.Clear();
+            if (CloseWindowHandle != null)
+            {
+                CloseWindowHandle();
+            }
+            //anoy close windos 
+            LiveWindow.WinInstance.Hide();
+        }
+
+        private void resizeCtrl_MaxEventHandle(object sender, RoutedEventArgs e)
+        {
+            if (this.WindowState == WindowState.Maximized)
+            {
+                this.WindowState = System.Windows.WindowState.Normal;
+            }
+            else
+            {
+                this.WindowState = System.Windows.WindowState.Maximized;
+            }
+        }
+
+        private void resizeCtrl_MinEventHandle(object sender, RoutedEventArgs e)
+        {
+            this.WindowState = System.Windows.WindowState.Minimized;
+        }
+
+        private void imgClose_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            gridFrame.Children.Clear();
+            if (CloseWindowHandle != null)
+            {
+                CloseWindowHandle();
+            }
+            //anoy close windos 
+            LiveWindow.WinInstance.Hide();
+
+        }
+
+        /// <summary>
+        /// Leaving collapses the overlay that holds the close image, and moving shows it again;
+        /// each handler acts only on a state change, so repeated moves don't reset Visibility.
+        /// </summary>
+        private void root_MouseLeave(object sender, MouseEventArgs e)
+        {
+            if (gridLayout.Visibility == Visibility.Visible)
+            {
+                gridLayout.Visibility = System.Windows.Visibility.Collapsed;
+                System.Console.WriteLine(@"MouseLeave");
+                e.Handled = true;
+            }
+
+        }
+
+        private void root_MouseMove(object sender, MouseEventArgs e)
+        {
+            if (gridLayout.Visibility == Visibility.Collapsed)
+            {
+                gridLayout.Visibility = System.Windows.Visibility.Visible;
+                System.Console.WriteLine(@"MouseMove");
+                e.Handled = true;
+            }
+        }
+    }
+}
