@@ -8,7 +8,7 @@ using System.Windows.Media.Imaging;
 using Zenvitor.ZenneVex.ViewModels;
 using Zenvitor.Utils.Record;
 using Newtonsoft.Json;
-using WXDXFilterLib;
+using Zenvitor.ZenneVex.Models.WXDXFilterLib;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Windows.Media;

@@ -1,11 +1,7 @@
-using Zenvitor.ZenneVex.Execptions;
 using Zenvitor.ZenneVex.Helpers;
-using Zenvitor.ZenneVex.Helpers.NetHelper;
 using Zenvitor.ZenneVex.Models;
-using Zenvitor.ZenneVex.Parse;
 using Zenvitor.ZenneVex.Properties;
 using Zenvitor.CommUtilities;
-using Zenvitor.UI.Prompts;
 using Zenvitor.Utils.Record;
 using System;
 using System.Windows;

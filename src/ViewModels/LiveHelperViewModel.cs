@@ -1,19 +1,8 @@
-using Zenvitor.ZenneVex.Execptions;
 using Zenvitor.ZenneVex.Helpers;
-using Zenvitor.ZenneVex.Helpers.FactoryHelper;
-using Zenvitor.ZenneVex.Helpers.NativeHelper.HotKeyHelper;
-using Zenvitor.ZenneVex.Helpers.NetHelper;
-using Zenvitor.ZenneVex.Helpers.SystemHelpers;
-using Zenvitor.ZenneVex.IService.ISiderbarView;
-using Zenvitor.ZenneVex.ISearvice.ICastingoView;
 using Zenvitor.ZenneVex.Models;
-using Zenvitor.ZenneVex.Parse;
-using Zenvitor.ZenneVex.PartialClass;
 using Zenvitor.ZenneVex.Properties;
 using Zenvitor.CommUtilities;
-using Zenvitor.CommUtilities.Extension;
 using Zenvitor.CommUtilities.Native;
-using Zenvitor.UI.Prompts;
 using Zenvitor.Utils.Record;
 using log4net;
 

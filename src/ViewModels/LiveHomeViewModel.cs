@@ -1,15 +1,6 @@
-using Zenvitor.ZenneVex.Execptions;
 using Zenvitor.ZenneVex.Helpers;
-using Zenvitor.ZenneVex.Helpers.FactoryHelper;
-using Zenvitor.ZenneVex.Helpers.NetHelper;
-using Zenvitor.ZenneVex.Helpers.SystemHelpers;
-using Zenvitor.ZenneVex.IService.ISiderbarView;
-using Zenvitor.ZenneVex.ISearvice.ICastingoView;
 using Zenvitor.ZenneVex.Models;
-using Zenvitor.ZenneVex.Parse;
-using Zenvitor.ZenneVex.PartialClass;
 using Zenvitor.CommUtilities;
-using Zenvitor.CommUtilities.Extension;
 using Zenvitor.ZenneVex.Properties;
 using System;
 using System.Windows;
@@ -17,10 +8,7 @@ using System.Windows.Input;
 using Zenvitor.Utils.Record;
 using log4net;
 using Zenvitor.CommUtilities.Native;
-using Zenvitor.ZenneVex.Collections;
 using System.Linq;
-using Zenvitor.ZenneVex.Helpers.NativeHelper.HotKeyHelper;
-using Zenvitor.ZenneVex.UserControls;
 
 namespace Zenvitor.ZenneVex.ViewModels
 {

@@ -1,13 +1,11 @@
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Controls;
-using Zenvitor.CommUtilities.Download;
 using System.Collections.ObjectModel;
 using System.Net.NetworkInformation;
 using Microsoft.Win32;
 using System.Linq;
 using Zenvitor.ZenneVex.Apis;
-using Zenvitor.UI.Prompts;
 
 namespace Zenvitor.ZenneVex.ViewModels
 {

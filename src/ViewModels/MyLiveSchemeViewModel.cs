@@ -1,5 +1,6 @@
 using Zenvitor.ZenneVex.Helpers;
 using Zenvitor.ZenneVex.Models;
+using Zenvitor.ZenneVex.Views;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
-using Zenvitor.ZenneVex.Common;
 using Zenvitor.ZenneVex.Models;
 
 namespace Zenvitor.ZenneVex.Views
