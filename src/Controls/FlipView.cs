@@ -118,9 +118,10 @@ namespace Zenvitor.ZenneVex.Controls
             base.OnApplyTemplate();
 
             // The index may be set before the template exists, and the change callback skips the
-            // scroll viewer while it is null. This line brings the scroll viewer in line with that
-            // index.
+            // template parts while they are null. This brings the scroll viewer and the arrows in
+            // line with that index.
             scrollViewer.CurrentItemIndex = CurrentItemIndex;
+            UpdateArrows();
         }
 
         private void InitLocalSource()
@@ -163,22 +164,35 @@ namespace Zenvitor.ZenneVex.Controls
         {
             var view = (FlipView)d;
 
-            // Both arrows are shown first, then the one at an end is hidden. With 5 items, index 0
-            // hides left and index 4 hides right.
-            view.leftBtn.Visibility = Visibility.Visible;
-            view.rightBtn.Visibility = Visibility.Visible;
-            if (view.CurrentItemIndex == 0)
-            {
-                view.leftBtn.Visibility = Visibility.Collapsed;
-            }
-            else if (view.CurrentItemIndex == view.ItemsSource.Count() - 1)
-            {
-                view.rightBtn.Visibility = Visibility.Collapsed;
-            }
+            view.UpdateArrows();
 
             if (view.scrollViewer != null)
             {
                 view.scrollViewer.CurrentItemIndex = view.CurrentItemIndex;
+            }
+        }
+
+        /// <summary>
+        /// Does nothing before the template exists; OnApplyTemplate calls it again.
+        /// </summary>
+        private void UpdateArrows()
+        {
+            if (leftBtn == null)
+            {
+                return;
+            }
+
+            // Both arrows are shown first, then the one at an end is hidden. With 5 items, index 0
+            // hides left and index 4 hides right.
+            leftBtn.Visibility = Visibility.Visible;
+            rightBtn.Visibility = Visibility.Visible;
+            if (CurrentItemIndex == 0)
+            {
+                leftBtn.Visibility = Visibility.Collapsed;
+            }
+            else if (CurrentItemIndex == ItemsSource.Count() - 1)
+            {
+                rightBtn.Visibility = Visibility.Collapsed;
             }
         }
 

@@ -10,16 +10,9 @@ namespace Zenvitor.ZenneVex.Controls
     /// </summary>
     public partial class ResizeModelCtrl : UserControl
     {
-        /// <summary>
-        /// Last constructed instance. Both static property callbacks update its tbTitle rather than
-        /// the d they receive, so with several instances only the newest one's text box follows.
-        /// </summary>
-        private static ResizeModelCtrl currentInstance;
-
         public ResizeModelCtrl()
         {
             InitializeComponent();
-            currentInstance = this;
         }
 
         public static readonly DependencyProperty AllowMaximizedProperty = DependencyProperty.Register("AllowMaximized", typeof(Visibility), typeof(ResizeModelCtrl), new PropertyMetadata(Visibility.Visible));
@@ -104,10 +97,16 @@ namespace Zenvitor.ZenneVex.Controls
 
         /// <summary>
         /// Non-empty title: focus the box, copy the text and put the caret after the last
-        /// character. A null or empty title clears the box without moving focus.
+        /// character. A null or empty title clears the box without moving focus. A title that came
+        /// from the box itself is left alone, so typing keeps its caret.
         /// </summary>
         private static void OnPropertyChangedCallBack(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
+            var currentInstance = (ResizeModelCtrl)d;
+            if (currentInstance.tbTitle.Text == (e.NewValue as string))
+            {
+                return;
+            }
             if(e.NewValue != null && e.NewValue.ToString() != string.Empty)
             {
                 Keyboard.Focus(currentInstance.tbTitle);
@@ -126,6 +125,7 @@ namespace Zenvitor.ZenneVex.Controls
         /// </summary>
         private static void OnReadOnlyPropertyChangedCallBack(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
+            var currentInstance = (ResizeModelCtrl)d;
             if (e.NewValue != null && !(bool)e.NewValue)
             {
                 Keyboard.Focus(currentInstance.tbTitle);
@@ -136,12 +136,14 @@ namespace Zenvitor.ZenneVex.Controls
 
         /// <summary>
         /// Text changes while read-only, such as the callback copying a bound title, do not mark
-        /// the scheme as edited. Only changes made while editable set SchemeEditState.
+        /// the scheme as edited. Only changes made while editable set SchemeEditState and become
+        /// the title.
         /// </summary>
         private void tbTitle_TextChanged(object sender, TextChangedEventArgs e)
         {
             if (!IsReadOnlyTitle)
             {
+                LiveSchemeTitle = tbTitle.Text;
                 MainViewModel.MainInstance.SchemeEditState = true;
             }
         }

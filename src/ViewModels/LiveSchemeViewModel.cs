@@ -160,11 +160,13 @@ namespace Zenvitor.ZenneVex.ViewModels
                 {
                     this.BackCameraModel = this.schemeModel.BackCameraModel;
                 }
+                this.BackCameraModel.WebcamDevices = WebcamDevices;
             }
             else if (WebcamDevices.Count > 0)
             {
                 FrontCameraModel = new CameraModel(WebcamDevices, WebcamDevices[0]);
                 InitFrontCameraModel(FrontCameraModel);
+                BackCameraModel.WebcamDevices = WebcamDevices;
 
                 if (WebcamDevices.Count > 1)
                 {
@@ -393,7 +395,8 @@ namespace Zenvitor.ZenneVex.ViewModels
         }
 
         /// <summary>
-        /// Only the front camera preview is stopped.
+        /// Only the front camera preview is stopped. A live window that is shown is hidden as its
+        /// close mark hides it.
         /// </summary>
         private void OnSchemeClosedHandle()
         {
@@ -401,6 +404,10 @@ namespace Zenvitor.ZenneVex.ViewModels
             {
                 FrontCameraModel.StopSourcePriview();
             }         
+            if (LiveWindow.WinInstance.IsVisible)
+            {
+                LiveWindow.WinInstance.CloseWindowHandle?.Invoke();
+            }
         }
     }
 }
