@@ -67,7 +67,7 @@ namespace Zenvitor.ZenneVex.Tests
             foreach (string file in Directory.GetFiles(Path.Combine(srcDir, "Languages"), "*.xml"))
             {
                 var texts = XElement.Load(file).Elements("Text").ToDictionary(text => (string)text.Attribute("Key"), text => text.Value);
-                Assert.Empty(keys.Where(key => !texts.ContainsKey(key)));
+                Assert.Empty(keys.Except(texts.Keys));
                 // LivePanelCtrl shows the quoted part of this hint apart from the rest.
                 Assert.Matches("^[^\"]*\"[^\"]+\"[^\"]*$", texts["CatchWinLable"]);
             }
