@@ -54,6 +54,11 @@ namespace Zenvitor.ZenneVex.Controls
         {
             try
             {
+                // Each scheme opens in the not-live state: leaving a scheme hides the live window.
+                isStartLive = false;
+                btnStart.Content = LangEx.Get("StartLive");
+                gridLive.Visibility = Visibility.Visible;
+                brLive.Visibility = Visibility.Collapsed;
                 LiveWindow.WinInstance.CloseWindowHandle += OnCloseWindowHandle;
                 stackRich.Children.Clear();
                 // The hint is split at its first and last double quote so the quoted part shows at

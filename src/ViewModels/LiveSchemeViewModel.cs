@@ -395,8 +395,8 @@ namespace Zenvitor.ZenneVex.ViewModels
         }
 
         /// <summary>
-        /// Only the front camera preview is stopped. A live window that is shown is hidden as its
-        /// close mark hides it.
+        /// Only the front camera preview is stopped. A live window that is shown is emptied and
+        /// hidden; the scheme is not saved again here, since the title already names the next page.
         /// </summary>
         private void OnSchemeClosedHandle()
         {
@@ -406,7 +406,8 @@ namespace Zenvitor.ZenneVex.ViewModels
             }         
             if (LiveWindow.WinInstance.IsVisible)
             {
-                LiveWindow.WinInstance.CloseWindowHandle?.Invoke();
+                LiveWindow.WinInstance.gridFrame.Children.Clear();
+                LiveWindow.WinInstance.Hide();
             }
         }
     }
