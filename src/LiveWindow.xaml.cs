@@ -12,8 +12,12 @@ namespace Zenvitor.ZenneVex
     {
         private static LiveWindow _WinInstance;
         /// <summary>
-        /// Created on first read and never returned as null; nothing here clears it, so one window
-        /// is reused across shows.
+        /// The close handlers of a window that was closed for real, handed on to the next one.
+        /// </summary>
+        private static Action closedWindowHandle;
+        /// <summary>
+        /// Created on first read and never returned as null; one window is reused across shows
+        /// until it is closed for real, and the next read then makes a new one.
         /// </summary>
         public static LiveWindow WinInstance
         {
@@ -21,7 +25,7 @@ namespace Zenvitor.ZenneVex
             {
                 if (_WinInstance == null)
                 {
-                    _WinInstance = new LiveWindow();
+                    _WinInstance = new LiveWindow() { CloseWindowHandle = closedWindowHandle };
                 }
                 return _WinInstance;
             }
@@ -39,19 +43,19 @@ namespace Zenvitor.ZenneVex
             this.InitializeComponent();
         }
         /// <summary>
-        /// Runs the same steps as the close button and the close image: empty the frame, notify,
-        /// then hide the shared instance.
+        /// A real close (Alt+F4, the taskbar): empty the frame and notify. A closed window can't be
+        /// shown again, so it is dropped before the handlers run and nothing calls it afterwards.
         /// </summary>
         protected override void OnClosed(EventArgs e)
         {
             // Cleared before the callback runs, so the handler already sees an empty frame.
             gridFrame.Children.Clear();
+            closedWindowHandle = CloseWindowHandle;
+            WinInstance = null;
             if (CloseWindowHandle != null)
             {
                 CloseWindowHandle();
             }
-            //anoy close windos 
-            LiveWindow.WinInstance.Hide();
         }
         /// <summary>
         /// Hides rather than closes, so WinInstance can show the same window again with an empty

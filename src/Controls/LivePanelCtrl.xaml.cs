@@ -101,11 +101,15 @@ namespace Zenvitor.ZenneVex.Controls
             }
         }
         /// <summary>
-        /// Raised when the live window closes itself. It returns the panel to the same not-live
-        /// state as the stop branch of btnStart_Click, but does not hide that window again.
+        /// Raised when the live window closes itself. While live, it returns the panel to the same
+        /// not-live state as the stop branch of btnStart_Click, but does not hide that window again.
         /// </summary>
         private void OnCloseWindowHandle()
         {
+            if (!isStartLive)
+            {
+                return;
+            }
             isStartLive = false;
             btnStart.Content = LangEx.Get("StartLive");
             gridLive.Visibility = Visibility.Visible;
