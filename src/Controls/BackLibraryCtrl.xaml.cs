@@ -391,8 +391,8 @@ namespace Zenvitor.ZenneVex.Controls {
                 AllLibrarySource = new ObservableCollection<ImageListboxModel>();
             }
             DirectoryInfo dir = new DirectoryInfo(Account.UserTempPath);
-            // Extensions are compared exactly, so ".PNG" or ".jpeg" files are not listed.
-            List<FileInfo> pics = dir.GetFiles().Where((file) => file.Extension == ".png" || file.Extension == ".jpg").ToList();
+            // Extensions are compared ignoring case, so ".PNG" is listed but ".jpeg" is not.
+            List<FileInfo> pics = dir.GetFiles().Where((file) => file.Extension.Equals(".png", StringComparison.OrdinalIgnoreCase) || file.Extension.Equals(".jpg", StringComparison.OrdinalIgnoreCase)).ToList();
             // The list is rebuilt only when it is empty or when the file count changed. A folder
             // with the same count but different files keeps the earlier list.
             if (AllLibrarySource.Count <= 0 || AllLibrarySource.Count != pics.Count)

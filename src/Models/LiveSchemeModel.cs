@@ -12,6 +12,7 @@ namespace Zenvitor.ZenneVex.Models
     public class LiveSchemeModel : BindableBase
     {
         private string _SchemeName;
+        private string _SchemeDisplayName;
         private bool _LibraryChecked;
         private Visibility _LibraryCheckedVisbiliy = Visibility.Collapsed;
 
@@ -50,6 +51,12 @@ namespace Zenvitor.ZenneVex.Models
                 }
             }
         }
+
+        /// <summary>
+        /// The name as the scheme list shows it; never saved.
+        /// </summary>
+        [JsonIgnore]
+        public string SchemeDisplayName { get { return _SchemeDisplayName; } set { SetProperty(ref _SchemeDisplayName, value); } }
 
         [JsonIgnore]
         public Visibility LibraryCheckedVisbiliy { get { return _LibraryCheckedVisbiliy; } set { SetProperty(ref _LibraryCheckedVisbiliy, value); } }

@@ -129,11 +129,11 @@ namespace Zenvitor.ZenneVex.ViewModels
             string ignoreName = "defaultBackground.png";
             //直播库文件源
             var library = new DirectoryInfo(App.StartupPath + "Library\\");
-            // The extension test is case-sensitive, so ".PNG" or ".JPG" files are left out.
-            var librarySource = library.GetFiles().Where(a => a.Extension == ".png" || a.Extension == ".jpg").ToList();
+            // The extension test ignores case, so ".PNG" and ".JPG" files are listed too.
+            var librarySource = library.GetFiles().Where(a => a.Extension.Equals(".png", StringComparison.OrdinalIgnoreCase) || a.Extension.Equals(".jpg", StringComparison.OrdinalIgnoreCase)).ToList();
             //用户临时文件源
             var tempLibrary = new DirectoryInfo(Account.UserTempPath);
-            var tempLibrarySource = tempLibrary.GetFiles().Where(a => a.Extension == ".png" || a.Extension == ".jpg").ToList();
+            var tempLibrarySource = tempLibrary.GetFiles().Where(a => a.Extension.Equals(".png", StringComparison.OrdinalIgnoreCase) || a.Extension.Equals(".jpg", StringComparison.OrdinalIgnoreCase)).ToList();
             foreach (var file in librarySource)
             {
                 if (file.Name != ignoreName)

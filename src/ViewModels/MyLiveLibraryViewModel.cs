@@ -130,9 +130,8 @@ namespace Zenvitor.ZenneVex.ViewModels
             }
 
             DirectoryInfo userTempInfo = new DirectoryInfo(Account.UserTempPath);
-            // The extension match is exact and case-sensitive, so only lowercase .png and .jpg
-            // files are listed.
-            List<FileInfo> imagefiles = userTempInfo.GetFiles().Where(a=>a.Extension == ".png"||a.Extension == ".jpg").ToList();
+            // The extension match ignores case, so .png and .jpg files are listed in any case.
+            List<FileInfo> imagefiles = userTempInfo.GetFiles().Where(a=>a.Extension.Equals(".png", StringComparison.OrdinalIgnoreCase)||a.Extension.Equals(".jpg", StringComparison.OrdinalIgnoreCase)).ToList();
 
             // Only counts are compared. An equal count keeps the current list without rereading
             // thumbnails.

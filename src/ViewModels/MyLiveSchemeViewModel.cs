@@ -62,8 +62,8 @@ namespace Zenvitor.ZenneVex.ViewModels
                 foreach (var source in SchemeSource)
                 {
                     // Names longer than 8 characters are cut for display, e.g. "ABCDEFGHIJ"
-                    // becomes "ABCDEFGH...". The cut is written into SchemeName itself.
-                    source.SchemeName = source.SchemeName.Length > 8 ? source.SchemeName.Substring(0, 8) + "..." : source.SchemeName;
+                    // becomes "ABCDEFGH...". SchemeName keeps the full name.
+                    source.SchemeDisplayName = source.SchemeName.Length > 8 ? source.SchemeName.Substring(0, 8) + "..." : source.SchemeName;
                     source.CheckedChanged += OnCheckedChanged;
                     source.LibraryCheckedVisbiliy = Visibility.Collapsed;
                     source.LibraryChecked = false;
