@@ -39,8 +39,12 @@ namespace Zenvitor.ZenneVex
 
         protected override void OnClosed(EventArgs e)
         {
-            // Cleared before base so callers stop reaching a closed window.
-            WinInstance = null;
+            // Cleared before base so callers stop reaching a closed window; a newer open window
+            // stays.
+            if (WinInstance == this)
+            {
+                WinInstance = null;
+            }
             base.OnClosed(e);
         }
 

@@ -56,6 +56,7 @@ namespace Zenvitor.ZenneVex
             {
                 CloseWindowHandle();
             }
+            base.OnClosed(e);
         }
         /// <summary>
         /// Hides rather than closes, so WinInstance can show the same window again with an empty

@@ -12,15 +12,8 @@ namespace Zenvitor.ZenneVex.Controls {
     /// </summary>
     public partial class BackLibraryCtrl : System.Windows.Controls.UserControl
     {
-        /// <summary>
-        /// The static property callback reaches the control through this field, which holds the
-        /// most recently constructed instance.
-        /// </summary>
-        private static BackLibraryCtrl Instance;
-
         public BackLibraryCtrl() {
             this.InitializeComponent();
-            Instance = this;
         }
 
         private string defaultImageName = "defaultBackground.png";
@@ -84,7 +77,7 @@ namespace Zenvitor.ZenneVex.Controls {
                         {
                             return;
                         }
-                        Instance.OnLibrarySourceChanged();
+                        ((BackLibraryCtrl)d).OnLibrarySourceChanged();
                     }
                 }
                 catch (Exception) { }
@@ -228,11 +221,13 @@ namespace Zenvitor.ZenneVex.Controls {
                 SelectedSchemeSource = new List<ImageListboxModel>();
             }
 
-            // Entries are matched by ID, so checking the same image again never lists it twice.
-            if (!this.SelectedSchemeSource.Where((item) => item.ID == model.ID).ToList().Exists((item) => item.ID == model.ID) && model.LibraryChecked) {
+            // Entries are matched as items, not by ID, so two copies of one image in the set are
+            // listed and counted each on its own, and checking the same item again never lists it
+            // twice.
+            if (!this.SelectedSchemeSource.Contains(model) && model.LibraryChecked) {
                 SelectedSchemeSource.Add(model);
             }
-            if (this.SelectedSchemeSource.Where((item) => item.ID == model.ID).ToList().Exists((item) => item.ID == model.ID) && !model.LibraryChecked) {
+            if (this.SelectedSchemeSource.Contains(model) && !model.LibraryChecked) {
                 SelectedSchemeSource.Remove(model);
             }
             if (SelectedSchemeSource.Count > 0) {
@@ -365,6 +360,12 @@ namespace Zenvitor.ZenneVex.Controls {
                     this.LibrarySource.Add(model2);
                 }
                 SelectedSchemeSource.Clear();
+                // As after a delete, a selected image that was replaced gives way to the first one.
+                if (SelectedImageModel == null || !LibrarySource.ToList().Exists((item) => item.ID == SelectedImageModel.ID))
+                {
+                    LibrarySource[0].IsSelected = true;
+                    SelectedImageModel = LibrarySource[0];
+                }
             }
             
             // Renumbers the whole set 1..Count after the adds and removes. With four items left,
@@ -393,9 +394,9 @@ namespace Zenvitor.ZenneVex.Controls {
             DirectoryInfo dir = new DirectoryInfo(Account.UserTempPath);
             // Extensions are compared ignoring case, so ".PNG" is listed but ".jpeg" is not.
             List<FileInfo> pics = dir.GetFiles().Where((file) => file.Extension.Equals(".png", StringComparison.OrdinalIgnoreCase) || file.Extension.Equals(".jpg", StringComparison.OrdinalIgnoreCase)).ToList();
-            // The list is rebuilt only when it is empty or when the file count changed. A folder
-            // with the same count but different files keeps the earlier list.
-            if (AllLibrarySource.Count <= 0 || AllLibrarySource.Count != pics.Count)
+            // The list is rebuilt only when it is empty or when the files changed: another count,
+            // or a file that the list doesn't hold.
+            if (AllLibrarySource.Count <= 0 || AllLibrarySource.Count != pics.Count || !pics.All((pic) => AllLibrarySource.Any((item) => item.ID == pic.Name)))
             {
                 int i = 0;
                         AllLibrarySource.Clear();
@@ -415,8 +416,8 @@ namespace Zenvitor.ZenneVex.Controls {
             }
             else
             {
-                // With the same file count, only the checkboxes hidden by Finish or close are
-                // shown again.
+                // With the same files, only the checkboxes hidden by Finish or close are shown
+                // again.
                 foreach (var librarySource in AllLibrarySource)
                 {
                     librarySource.LibraryCheckedVisbiliy =  Visibility.Visible;

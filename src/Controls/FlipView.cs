@@ -84,7 +84,7 @@ namespace Zenvitor.ZenneVex.Controls
             if (e.Key == Key.Right)
             {
                 int nextIndex = CurrentItemIndex + 1;
-                if (nextIndex < ItemsSource.Count())
+                if (ItemsSource != null && nextIndex < ItemsSource.Count())
                 {
                     CurrentItemIndex = nextIndex;
 
@@ -92,8 +92,8 @@ namespace Zenvitor.ZenneVex.Controls
                 }
             }
 
-            // Every key is marked handled here, not only Left and Right.
-            e.Handled = true;
+            // Only Left and Right are marked handled; Tab and the other keys go on as usual.
+            e.Handled = e.Key == Key.Left || e.Key == Key.Right;
             base.OnKeyDown(e);
         }
 
@@ -152,7 +152,7 @@ namespace Zenvitor.ZenneVex.Controls
         private void RightBtn_Click(object sender, RoutedEventArgs e)
         {
             int nextIndex = CurrentItemIndex + 1;
-            if (nextIndex < ItemsSource.Count())
+            if (ItemsSource != null && nextIndex < ItemsSource.Count())
             {
                 CurrentItemIndex = nextIndex;
 

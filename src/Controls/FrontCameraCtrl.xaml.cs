@@ -25,11 +25,6 @@ namespace Zenvitor.ZenneVex.Controls
         ObservableCollection<BeautyRelationModel> BeautyItemSource;
         ObservableCollection<BeautyRelationModel> FilterItemSource;
 
-        /// <summary>
-        /// Static so the static property callback can reach a control. It refers to the most
-        /// recently constructed FrontCameraCtrl, not to the sender passed to the callback.
-        /// </summary>
-        private static FrontCameraCtrl currentInstance;
         private bool isFrontCameraSetting = true;
 
         public FrontCameraCtrl()
@@ -37,7 +32,6 @@ namespace Zenvitor.ZenneVex.Controls
             InitializeComponent();
             this.Loaded += OnLoaded;
             this.LayoutUpdated += OnLayoutUpdated;
-            currentInstance = this;
         }
 
         /// <summary>
@@ -83,12 +77,12 @@ namespace Zenvitor.ZenneVex.Controls
         private static void OnCameraPropertyChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             CameraModel cameraModel = e.NewValue as CameraModel;
-            if (cameraModel == null || cameraModel.BeautyModelList == null) return;
-
+            var currentInstance = (FrontCameraCtrl)d;
             // Runs on every change of FrontCameraModel or BackCameraModel. Before OnLoaded the
-            // item sources are null, and a saved EName with no matching item gives a null result.
-            // Either case throws, the catch ends the loop, and the remaining values are not
-            // applied.
+            // item sources are null, and OnLoaded applies the saved values itself. A saved EName
+            // with no matching item is skipped.
+            if (cameraModel == null || cameraModel.BeautyModelList == null || currentInstance.BeautyItemSource == null) return;
+
             try
             {
                 //刷新前刷新UI
@@ -99,12 +93,14 @@ namespace Zenvitor.ZenneVex.Controls
                     if (beautyModel.BeautyType == "Beauty")
                     {
                         var result = currentInstance.BeautyItemSource.FirstOrDefault(a => a.EName == beautyModel.EName);
-                        result.Value = beautyModel.Value;
+                        if (result != null)
+                            result.Value = beautyModel.Value;
                     }
                     if (beautyModel.BeautyType == "Filter")
                     {
                         var result = currentInstance.FilterItemSource.FirstOrDefault(a => a.EName == beautyModel.EName);
-                        result.Value = beautyModel.Value;
+                        if (result != null)
+                            result.Value = beautyModel.Value;
                     }
                 }
             }
@@ -208,6 +204,9 @@ namespace Zenvitor.ZenneVex.Controls
             // sliders.
             btnGeneral.IsChecked = radFairOpen.IsChecked = true;
             myFairCanvas.Visibility = Visibility.Hidden;
+            // The items are built again from the list, so the old ones go first.
+            BeautyItemSource.Clear();
+            FilterItemSource.Clear();
             InitFairSource();
             LoadSchemeBeautyValue();
         }
@@ -522,12 +521,14 @@ namespace Zenvitor.ZenneVex.Controls
                     if (item.BeautyType == "Beauty")
                     {
                         var result = BeautyItemSource.FirstOrDefault(a => a.EName == item.EName);
-                        result.Value = item.Value;
+                        if (result != null)
+                            result.Value = item.Value;
                     }
                     if (item.BeautyType == "Filter")
                     {
                         var result = FilterItemSource.FirstOrDefault(a => a.EName == item.EName);
-                        result.Value = item.Value;
+                        if (result != null)
+                            result.Value = item.Value;
                     }
                 }
             }
@@ -541,12 +542,14 @@ namespace Zenvitor.ZenneVex.Controls
                     if (item.BeautyType == "Beauty")
                     {
                         var result = BeautyItemSource.FirstOrDefault(a => a.EName == item.EName);
-                        result.Value = item.Value;
+                        if (result != null)
+                            result.Value = item.Value;
                     }
                     if (item.BeautyType == "Filter")
                     {
                         var result = FilterItemSource.FirstOrDefault(a => a.EName == item.EName);
-                        result.Value = item.Value;
+                        if (result != null)
+                            result.Value = item.Value;
                     }
                 }
             }

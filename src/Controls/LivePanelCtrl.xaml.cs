@@ -40,14 +40,14 @@ namespace Zenvitor.ZenneVex.Controls
         }
 
         /// <summary>
-        /// Runs on every layout pass and keeps the button 20 units narrower than the panel. It does
-        /// nothing until the control is loaded.
+        /// Runs on every layout pass and keeps the button 20 units narrower than the panel, and no
+        /// narrower than 0. It does nothing until the control is loaded.
         /// </summary>
         private void OnLayoutUpdated(object sender, EventArgs e)
         {
             if (this.IsLoaded)
             {
-                btnStart.Width = this.ActualWidth - 20;
+                btnStart.Width = Math.Max(0, this.ActualWidth - 20);
             }
         }
         private void OnLoaded(object sender, EventArgs e)
@@ -59,6 +59,9 @@ namespace Zenvitor.ZenneVex.Controls
                 btnStart.Content = LangEx.Get("StartLive");
                 gridLive.Visibility = Visibility.Visible;
                 brLive.Visibility = Visibility.Collapsed;
+                // Loaded runs on every visit to a scheme, so the handler is taken off before it is
+                // added and stays there once.
+                LiveWindow.WinInstance.CloseWindowHandle -= OnCloseWindowHandle;
                 LiveWindow.WinInstance.CloseWindowHandle += OnCloseWindowHandle;
                 stackRich.Children.Clear();
                 // The hint is split at its first and last double quote so the quoted part shows at

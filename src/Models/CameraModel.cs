@@ -153,9 +153,11 @@ namespace Zenvitor.ZenneVex.Models
                     ImageFrame = writeableBitmap;
                 });
 
-                // Buff points into buffCropArray, whose contents are replaced by the next frame. A
-                // receiver must use or copy the data before it returns.
+                // Buff points into buffCropArray, whose contents are replaced by the next frame and
+                // which is unpinned right after. A receiver must use or copy the data before it
+                // returns.
                 CameraImageCallBack?.Invoke(new FrameEventArgs() { Buff = pDst, Height = cropHeight, Width = cropWidth });       
+                dstHandle.Free();
             }
         }
 

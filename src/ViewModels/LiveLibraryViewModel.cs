@@ -174,8 +174,16 @@ namespace Zenvitor.ZenneVex.ViewModels
                 // The destination keeps the library file name. UserTempPath must end with a
                 // separator.
                 string destinationFile  =Account.UserTempPath + targetListboxModel.ID;
-                // Overwrites any existing copy. Copy errors are not caught here.
-                File.Copy(targetListboxModel.ImagePath, destinationFile, true);
+                // Overwrites any existing copy. A copy that fails, such as over a file in use,
+                // leaves the button shown so that it can be tried again.
+                try
+                {
+                    File.Copy(targetListboxModel.ImagePath, destinationFile, true);
+                }
+                catch (IOException)
+                {
+                    return;
+                }
                 // Matches the startup check, so the button stays hidden for this name.
                 targetListboxModel.LibraryDownLoadVisibiliy = Visibility.Collapsed;
                 // Tells the main view of the new file, only if a handler is set.

@@ -152,7 +152,8 @@ namespace Zenvitor.ZenneVex.ViewModels
                 }
                 else
                 {
-                   this.FrontCameraModel = new CameraModel(WebcamDevices, WebcamDevices[0]);
+                   // With no webcam connected the model has no device, and no preview starts.
+                   this.FrontCameraModel = new CameraModel(WebcamDevices, WebcamDevices.FirstOrDefault());
                    InitFrontCameraModel(FrontCameraModel);
                 }
 
@@ -202,12 +203,14 @@ namespace Zenvitor.ZenneVex.ViewModels
 
                 frontCameraModel.StartSourcePriview();
 
-                frontCameraModel.CameraImageCallBack += ((FrameEventArgs args) =>
+                // Assigned, not added: a scheme opened again keeps the same camera model, and each
+                // frame is still handed on once.
+                frontCameraModel.CameraImageCallBack = ((FrameEventArgs args) =>
                 {
                     this.OnCameraImageChanged(args.Buff, args.Width, args.Height);
                 });
 
-                frontCameraModel.GreenInfoChanged += ((GreenInfoArgs args) =>
+                frontCameraModel.GreenInfoChanged = ((GreenInfoArgs args) =>
                 {
                     this.OnGreenInfoChanged(args);
                 });
@@ -245,7 +248,9 @@ namespace Zenvitor.ZenneVex.ViewModels
         /// </summary>
         private void OnProcessDelegateHandle(IntPtr buff, int width, int height)
         {
-            NativeMethods.UploadRGBATexture(buff, Marshal.StringToHGlobalAnsi("inputtexture"), width * 4, width, height);
+            IntPtr textureName = Marshal.StringToHGlobalAnsi("inputtexture");
+            NativeMethods.UploadRGBATexture(buff, textureName, width * 4, width, height);
+            Marshal.FreeHGlobal(textureName);
 
             NativeMethods.RenderTexture(width, height);
 
@@ -297,7 +302,11 @@ namespace Zenvitor.ZenneVex.ViewModels
                 // Keeps only the file name, e.g. "C:\t\a.png" becomes "a.png", to match the
                 // entries in SchemeLibrarys.
                 this.schemeModel.LiveBackgroundSource = this.lastBackgroundImagePath.Substring(this.lastBackgroundImagePath.LastIndexOf('\\') + 1);
-                NativeMethods.UploadFile2Texture(Marshal.StringToHGlobalAnsi(this.lastBackgroundImagePath), Marshal.StringToHGlobalAnsi("back"));
+                IntPtr imagePath = Marshal.StringToHGlobalAnsi(this.lastBackgroundImagePath);
+                IntPtr textureName = Marshal.StringToHGlobalAnsi("back");
+                NativeMethods.UploadFile2Texture(imagePath, textureName);
+                Marshal.FreeHGlobal(imagePath);
+                Marshal.FreeHGlobal(textureName);
             }
         }
 

@@ -209,14 +209,17 @@ namespace Zenvitor.ZenneVex.ViewModels
 
         private void ExeLiveLibraryCommand(object paramter)
         {
-            // Reuses the open library window if there is one, instead of creating a second.
+            // Reuses the open library window if there is one, instead of creating a second. Only a
+            // new window gets the Closed handler, so a reused one has it once.
+            bool isNewWindow = LibraryWindow.WinInstance == null;
             LibraryWindow win = LibraryWindow.WinInstance??new LibraryWindow();
             win.Owner = MainWindow.MainInstance;
-            win.Closed += delegate {
-                // On close, moves the menu selection back to the page that was shown before the
-                // window opened.
-                this.SelectedIndex = this.LastSelectIndex;
-            };
+            if (isNewWindow)
+                win.Closed += delegate {
+                    // On close, moves the menu selection back to the page that was shown before
+                    // the window opened.
+                    this.SelectedIndex = this.LastSelectIndex;
+                };
             win.Show();
         }
 

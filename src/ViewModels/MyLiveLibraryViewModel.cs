@@ -121,6 +121,12 @@ namespace Zenvitor.ZenneVex.ViewModels
         /// </summary>
         public override void InitlizeData(object parameter)
         {
+            // Checks left from an earlier visit go, also when the list is kept below.
+            foreach (var item in ImageLibrarySource)
+            {
+                item.LibraryChecked = false;
+                item.LibraryCheckedVisbiliy = Visibility.Collapsed;
+            }
             OperaterState = false;
             if (!Account.IsLogged)
             {
@@ -133,9 +139,9 @@ namespace Zenvitor.ZenneVex.ViewModels
             // The extension match ignores case, so .png and .jpg files are listed in any case.
             List<FileInfo> imagefiles = userTempInfo.GetFiles().Where(a=>a.Extension.Equals(".png", StringComparison.OrdinalIgnoreCase)||a.Extension.Equals(".jpg", StringComparison.OrdinalIgnoreCase)).ToList();
 
-            // Only counts are compared. An equal count keeps the current list without rereading
+            // The same files, by count and name, keep the current list without rereading
             // thumbnails.
-            if (imagefiles.Count == ImageLibrarySource.Count)
+            if (imagefiles.Count == ImageLibrarySource.Count && imagefiles.All(a => ImageLibrarySource.Any(b => b.ID == a.Name)))
             {
                 return;
             }
@@ -157,6 +163,8 @@ namespace Zenvitor.ZenneVex.ViewModels
 
         private void ReadLibrarySource(List<FileInfo> imagefiles)
         {
+            // A refill queued twice, by two quick visits, still lists each file once.
+            ImageLibrarySource.Clear();
             foreach (FileInfo item in imagefiles)
             {
                 ImageLibrarySource.Add( new ImageListboxModel
@@ -198,10 +206,13 @@ namespace Zenvitor.ZenneVex.ViewModels
             }
             else
             {
+                // Only a new window gets the Closed handler, so a reused one has it once.
+                bool isNewWindow = LibraryWindow.WinInstance == null;
                 LibraryWindow win = LibraryWindow.WinInstance ?? new LibraryWindow();
-                win.Closed += delegate {
-                    MainViewModel.MainInstance.SelectedIndex = MainViewModel.MainInstance.LastSelectIndex;
-                };
+                if (isNewWindow)
+                    win.Closed += delegate {
+                        MainViewModel.MainInstance.SelectedIndex = MainViewModel.MainInstance.LastSelectIndex;
+                    };
                 win.Owner = MainWindow.MainInstance;
                 win.Show();
             }

@@ -64,6 +64,9 @@ namespace Zenvitor.ZenneVex.ViewModels
                     // Names longer than 8 characters are cut for display, e.g. "ABCDEFGHIJ"
                     // becomes "ABCDEFGH...". SchemeName keeps the full name.
                     source.SchemeDisplayName = source.SchemeName.Length > 8 ? source.SchemeName.Substring(0, 8) + "..." : source.SchemeName;
+                    // The map keeps the same models across refreshes, so the handler is taken off
+                    // before it is added and stays there once.
+                    source.CheckedChanged -= OnCheckedChanged;
                     source.CheckedChanged += OnCheckedChanged;
                     source.LibraryCheckedVisbiliy = Visibility.Collapsed;
                     source.LibraryChecked = false;
@@ -112,7 +115,11 @@ namespace Zenvitor.ZenneVex.ViewModels
                 var livesVM = nameof(LiveSchemeView);
                 var model = new LiveSchemeModel();
                 // Default name is the localized prefix plus count + 1, e.g. three existing setups
-                // give "…4".
+                // give "…4", or the next number that no setup of this user has taken.
+                while (SchemeSource.Any(a => a.SchemeName == string.Format("{0}{1}", LangEx.Get("Living"), num + 1)))
+                {
+                    num++;
+                }
                 model.SchemeName = string.Format("{0}{1}", LangEx.Get("Living"), ++num);
                 model.SchemeEditState = true;
                 model.SchemeLibrarys = new List<string>();

@@ -118,6 +118,11 @@ namespace Zenvitor.ZenneVex.Views
 
         private void ListView_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            // A cleared selection adds no item, and there is nothing to run.
+            if (e.AddedItems.Count == 0)
+            {
+                return;
+            }
             var item = e.AddedItems[0] as NavigationItem;
             // Only a library window that exists and is visible is closed. Choosing the "Library"
             // entry leaves it open.
