@@ -365,6 +365,8 @@ namespace Zenvitor.ZenneVex.ViewModels
             {
                 // Only new schemes take their back and ellipse colors from the helper.
                 var sc= LiveSchemeHelper.GetSchemeColor();
+                // The background picked before the first save goes with the scheme.
+                string liveBackgroundSource = this.schemeModel?.LiveBackgroundSource;
 
                 schemeModel = new LiveSchemeModel();
                 this.schemeModel.CreateSchemeTime = DateTime.Now;
@@ -377,7 +379,7 @@ namespace Zenvitor.ZenneVex.ViewModels
                 this.schemeModel.BackCameraModel = this.BackCameraModel;
                 this.schemeModel.BackColor = sc.BackColor;
                 this.schemeModel.EllipseColor = sc.EllipseColor;
-                this.schemeModel.LiveBackgroundSource = this.schemeModel.LiveBackgroundSource ?? "";
+                this.schemeModel.LiveBackgroundSource = liveBackgroundSource ?? "";
                 LiveSchemeHelper.UserLiveSchemeMap.Add(this.schemeModel.ID, this.schemeModel);
                 LiveSchemeHelper.SaveSchemeDataToFile(LiveSchemeHelper.UserLiveSchemeMap);
 
