@@ -56,7 +56,7 @@ namespace Zenvitor.ZenneVex.Controls {
         }
         public static readonly DependencyProperty LibrarySourceProperty =
             DependencyProperty.Register("LibrarySource", typeof(ObservableCollection<ImageListboxModel>), typeof(BackLibraryCtrl),
-           new FrameworkPropertyMetadata(null, (PropertyChangedCallback)PropertyChangedCallback));
+           new FrameworkPropertyMetadata(null, OnLibrarySourcePropertyChanged));
 
 
 
@@ -65,7 +65,7 @@ namespace Zenvitor.ZenneVex.Controls {
         /// the current collection does not call it, so those paths update the panel themselves.
         /// Exceptions thrown by the refresh are swallowed.
         /// </summary>
-        private static void PropertyChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        private static void OnLibrarySourcePropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             if (e.NewValue != null)
             {
@@ -251,9 +251,9 @@ namespace Zenvitor.ZenneVex.Controls {
             SelectedSchemeSource?.Clear();
             this.schemeLibrary.Visibility = Visibility.Visible;
             this.allLibrary.Visibility = Visibility.Hidden;
-            foreach (ImageListboxModel t in this.LibrarySource) {
-                t.LibraryChecked = false;
-                t.LibraryCheckedVisbiliy = Visibility.Collapsed;
+            foreach (ImageListboxModel model in this.LibrarySource) {
+                model.LibraryChecked = false;
+                model.LibraryCheckedVisbiliy = Visibility.Collapsed;
             }
             foreach (ImageListboxModel model in this.AllLibrarySource) {
                 model.LibraryChecked = false;
@@ -324,13 +324,13 @@ namespace Zenvitor.ZenneVex.Controls {
                 // These indexes are provisional, because the loop after this branch renumbers the
                 // whole set.
                 int j = 0;
-                foreach (ImageListboxModel t in this.SelectedSource) {
+                foreach (ImageListboxModel model in this.SelectedSource) {
                     this.LibrarySource.Add(new ImageListboxModel {
-                        ID = t.ID,
-                        ImagePath = t.ImagePath,
+                        ID = model.ID,
+                        ImagePath = model.ImagePath,
                         LibraryChecked = false,
                         LibraryCheckedVisbiliy = Visibility.Collapsed,
-                        BackGroundSource = ImageListboxModel.GetImage(t.ImagePath, 75, 100),
+                        BackGroundSource = ImageListboxModel.GetImage(model.ImagePath, 75, 100),
                         Index = ++j,
                     });
                 }
@@ -347,7 +347,7 @@ namespace Zenvitor.ZenneVex.Controls {
                 }
                 
                 foreach (ImageListboxModel model in SelectedSource) {
-                    ImageListboxModel model2 = new ImageListboxModel() {
+                    ImageListboxModel newModel = new ImageListboxModel() {
                         ID = model.ID,
                         BackGroundSource = model.BackGroundSource,
                         ImagePath = model.ImagePath,
@@ -357,7 +357,7 @@ namespace Zenvitor.ZenneVex.Controls {
                         LibraryCheckedVisbiliy = Visibility.Collapsed,
                         LibraryDownLoadVisibiliy = Visibility.Collapsed
                     };
-                    this.LibrarySource.Add(model2);
+                    this.LibrarySource.Add(newModel);
                 }
                 SelectedSchemeSource.Clear();
                 // As after a delete, a selected image that was replaced gives way to the first one.

@@ -109,14 +109,14 @@ namespace Zenvitor.ZenneVex.ViewModels
                 // Counts only the current user's schemes. The new name takes the next number: with
                 // 2 schemes it is "Living" text plus 3, or the next number that no scheme of this
                 // user has taken.
-                int scheduleNumber = LiveSchemeHelper.UserLiveSchemeMap.Values.ToList().Where(a => a.UserID == Account.UserID).Count();
-                while (LiveSchemeHelper.UserLiveSchemeMap.Values.Any(a => a.UserID == Account.UserID && a.SchemeName == LangEx.Get("Living") + (scheduleNumber + 1)))
+                int schemeNumber = LiveSchemeHelper.UserLiveSchemeMap.Values.ToList().Where(a => a.UserID == Account.UserID).Count();
+                while (LiveSchemeHelper.UserLiveSchemeMap.Values.Any(a => a.UserID == Account.UserID && a.SchemeName == LangEx.Get("Living") + (schemeNumber + 1)))
                 {
-                    scheduleNumber++;
+                    schemeNumber++;
                 }
                 EventAggregator.Publish("LiveSchemeView", new LiveSchemeModel()
                 {
-                    SchemeName = LangEx.Get("Living") + (++scheduleNumber),
+                    SchemeName = LangEx.Get("Living") + (++schemeNumber),
                     SchemeEditState = true,                    
                 });
             }

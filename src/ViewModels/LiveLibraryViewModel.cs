@@ -139,13 +139,13 @@ namespace Zenvitor.ZenneVex.ViewModels
                 if (file.Name != ignoreName)
                 {
                     //判断是否存在于临时背景
-                    var Obvisibility = !tempLibrarySource.Exists(a => a.Name == file.Name) ? Visibility.Visible : Visibility.Collapsed;
+                    var downLoadVisibility = !tempLibrarySource.Exists(a => a.Name == file.Name) ? Visibility.Visible : Visibility.Collapsed;
                     ImageLibrarySource.Add(new ImageListboxModel()
                     {
                         ID = file.Name,
                         ImagePath = file.FullName,
                         BackGroundSource = ImageListboxModel.GetImage(file.FullName, 100, 160),
-                        LibraryDownLoadVisibiliy = Obvisibility
+                        LibraryDownLoadVisibiliy = downLoadVisibility
                     });
                 }
             }

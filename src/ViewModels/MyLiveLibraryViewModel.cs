@@ -250,16 +250,16 @@ namespace Zenvitor.ZenneVex.ViewModels
                         // Copies get a GUID name that keeps the extension, e.g. "photo.jpg"
                         // becomes "<guid>.jpg". The ID is that file name, the same form
                         // ReadLibrarySource takes from FileInfo.Name.
-                        string rang = guid.ToString() + item.Substring(item.LastIndexOf('.'));
+                        string fileName = guid.ToString() + item.Substring(item.LastIndexOf('.'));
                         // This is plain concatenation, so UserTempPath must already end with a
                         // directory separator.
-                        string source = Account.UserTempPath+rang;
+                        string source = Account.UserTempPath+fileName;
                         // Overwrites if a file with that name already exists.
                         File.Copy(item, source, true);
                         ImageLibrarySource.Add(
                         new ImageListboxModel
                         {
-                            ID = rang,
+                            ID = fileName,
                             ImagePath = source,
                             BackGroundSource = ImageListboxModel.GetImage(source, 180, 240),
                             CheckedChanged = this.OnCheckedChanged
@@ -279,8 +279,8 @@ namespace Zenvitor.ZenneVex.ViewModels
                     foreach (string item in fileDialog.FileNames)
                     {
                         Guid guid = Guid.NewGuid();
-                        string rang = guid.ToString() + item.Substring(item.LastIndexOf('.'));
-                        string source = Account.UserTempPath + rang;
+                        string fileName = guid.ToString() + item.Substring(item.LastIndexOf('.'));
+                        string source = Account.UserTempPath + fileName;
                         // Video files are only copied into the temp folder here. No list item is
                         // created.
                         File.Copy(item, source, true);

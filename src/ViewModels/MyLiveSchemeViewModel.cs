@@ -112,7 +112,6 @@ namespace Zenvitor.ZenneVex.ViewModels
             else
             {
                 var num = SchemeSource.Count;
-                var livesVM = nameof(LiveSchemeView);
                 var model = new LiveSchemeModel();
                 // Default name is the localized prefix plus count + 1, e.g. three existing setups
                 // give "…4", or the next number that no setup of this user has taken.
@@ -123,7 +122,7 @@ namespace Zenvitor.ZenneVex.ViewModels
                 model.SchemeName = string.Format("{0}{1}", LangEx.Get("Living"), ++num);
                 model.SchemeEditState = true;
                 model.SchemeLibrarys = new List<string>();
-                EventAggregator.Publish(livesVM, model);
+                EventAggregator.Publish(nameof(LiveSchemeView), model);
             }
         }
         void ExeSelectedSchemeCommad(object parameter)
