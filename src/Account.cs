@@ -68,11 +68,6 @@ namespace Zenvitor.ZenneVex
             AccountName = Passport.UserName;
         }
 
-        public static void DisplayAccount(int state)
-        {
-            DisplayAccount((AccountState)state);
-        }
-
         public static void DisplayAccount(AccountState state)
         {
             if (state == AccountState.ChangeAccount)

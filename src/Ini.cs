@@ -144,7 +144,7 @@ namespace Zenvitor.ZenneVex
                             // of capacity-1 means the value was truncated, so the read is retried.
                             count *= 2;
                             buffer = new StringBuilder(count);
-                            len = Convert.ToInt32(GetPrivateProfileString(Section, Key, Value, buffer, Convert.ToInt32(buffer.Capacity), FileName));
+                            len = GetPrivateProfileString(Section, Key, Value, buffer, buffer.Capacity, FileName);
                         } 
                         while (len >= (buffer.Capacity - 1));
 
@@ -163,7 +163,7 @@ namespace Zenvitor.ZenneVex
             {
                 try
                 {
-                    return Convert.ToInt64(WritePrivateProfileString(Section, Key, Value, FileName));
+                    return WritePrivateProfileString(Section, Key, Value, FileName);
                 }
                 catch { }
                 return -1;

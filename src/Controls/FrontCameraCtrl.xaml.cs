@@ -317,7 +317,7 @@ namespace Zenvitor.ZenneVex.Controls
         {
             win.Close();
             Task.Delay(5);
-            Account.DisplayAccount(2);
+            Account.DisplayAccount(AccountState.ChangeAccount);
         }
         /// <summary>
         /// 开通会员

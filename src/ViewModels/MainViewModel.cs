@@ -187,7 +187,7 @@ namespace Zenvitor.ZenneVex.ViewModels
 
         private void ExeAccountCommand(object paramter)
         {
-            Account.DisplayAccount(0);
+            Account.DisplayAccount(AccountState.AccountInfo);
         }
 
         private void ExeMyLiveSchemeCommand(object paramter)
