@@ -69,7 +69,7 @@ namespace Zenvitor.ZenneVex
             {
                 CloseWindowHandle();
             }
-            //anoy close windos 
+            // Hidden, not closed
             LiveWindow.WinInstance.Hide();
         }
 
@@ -97,7 +97,7 @@ namespace Zenvitor.ZenneVex
             {
                 CloseWindowHandle();
             }
-            //anoy close windos 
+            // Hidden, not closed
             LiveWindow.WinInstance.Hide();
 
         }

@@ -176,7 +176,7 @@ namespace Zenvitor.ZenneVex.Controls {
         }
 
         /// <summary>
-        /// Kiểm tra xem sau khi được chèn lại hoặc xóa
+        /// Updates the panel after images were added, replaced or deleted
         /// </summary>
         private void OnLibrarySourceChanged() {
             if (LibrarySource.Count > 0) {
@@ -384,7 +384,7 @@ namespace Zenvitor.ZenneVex.Controls {
         }
         
         /// <summary>
-        /// loadallimages
+        /// Loads all images of the user's library
         /// </summary>
         private void LoadAllLibrary() {
             if (AllLibrarySource == null)
