@@ -46,7 +46,7 @@ namespace Zenvitor.ZenneVex.ViewModels
         public ICommand CreateLiveCommand { get; set; }
         public ICommand SelectedSchemeCommad { get; set; }
         public ICommand LiveSchemeEditCommand { get; set; }
-        public ICommand DeleteLibraryCommand { get; set; }
+        public ICommand DeleteSchemeCommand { get; set; }
 
         protected override void RefreshView()
         {
@@ -96,7 +96,7 @@ namespace Zenvitor.ZenneVex.ViewModels
             CreateLiveCommand = new DelegateCommand(ExeCreateLiveCommand);
             SelectedSchemeCommad = new DelegateCommand(ExeSelectedSchemeCommad);
             LiveSchemeEditCommand = new DelegateCommand(ExeLiveSchemeEditCommand);
-            DeleteLibraryCommand = new DelegateCommand(ExeDeleteLibraryCommand);
+            DeleteSchemeCommand = new DelegateCommand(ExeDeleteSchemeCommand);
         }
         void ExeCreateLiveCommand(object parameter)
         {
@@ -142,7 +142,7 @@ namespace Zenvitor.ZenneVex.ViewModels
         /// Removes every checked setup from the list and the map, then writes the whole map to file
         /// once after the loop.
         /// </summary>
-        void ExeDeleteLibraryCommand(object parameter)
+        void ExeDeleteSchemeCommand(object parameter)
         {
             foreach (var model in SelectedSource)
             {
